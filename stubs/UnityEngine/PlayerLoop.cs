@@ -89,13 +89,15 @@ namespace UnityEngine
                 cells[Cell(o.transform.position)] = letters.GetValueOrDefault(o.GetComponent<Renderer>().material.color, '#');
             }
             List<(int x, int y, int z)> all = rendered.Select(o => Cell(o.transform.position)).ToList();
-            for (int y = all.Max(c => c.y); y >= all.Min(c => c.y); y--)
+            (int x, int y, int z) low = (all.Min(c => c.x), all.Min(c => c.y), all.Min(c => c.z));
+            (int x, int y, int z) high = (all.Max(c => c.x), all.Max(c => c.y), all.Max(c => c.z));
+            for (int y = high.y; y >= low.y; y--)
             {
                 Console.WriteLine("y=" + y);
-                for (int z = all.Min(c => c.z); z <= all.Max(c => c.z); z++)
+                for (int z = low.z; z <= high.z; z++)
                 {
                     string row = "";
-                    for (int x = all.Min(c => c.x); x <= all.Max(c => c.x); x++)
+                    for (int x = low.x; x <= high.x; x++)
                     {
                         row += cells.GetValueOrDefault((x, y, z), '.');
                     }
