@@ -141,8 +141,6 @@ public class BlockSet : MonoBehaviour
 
     public bool IsMove(int mx, int my, int mz)
     {
-        bool ans = true;
-
         Debug.Log(mx.ToString() + "," + my.ToString() + "," + mz.ToString());
 
         for (int i = 0; i < 27; i++)
@@ -166,7 +164,7 @@ public class BlockSet : MonoBehaviour
             }
         }
 
-        return ans;
+        return true;
     }
 
     public void RotateX()
@@ -263,7 +261,6 @@ public class BlockSet : MonoBehaviour
     public List<Vector3> GetActiveBlockArray(int mx, int my, int mz)
     {
         List<Vector3> list = new List<Vector3>();
-        list.Clear();
         
         Vector3 v3;
         for (int i = 0; i < 27; i++)
@@ -284,7 +281,6 @@ public class BlockSet : MonoBehaviour
     public List<Vector3> GetDummyBlockArray(int mx, int my, int mz)
     {
         List<Vector3> list = new List<Vector3>();
-        list.Clear();
 
         Vector3 v3;
         for (int i = 0; i < 27; i++)

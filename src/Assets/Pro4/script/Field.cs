@@ -92,8 +92,7 @@ public class Field : MonoBehaviour
         {
             bpos.y++;
 
-            List<Vector3> list = new List<Vector3>();
-            list = bs.GetActiveBlockArray((int)bpos.x, (int)bpos.y, (int)bpos.z);
+            List<Vector3> list = bs.GetActiveBlockArray((int)bpos.x, (int)bpos.y, (int)bpos.z);
 
             for (int i = 0; i < list.Count; i++)
             {
@@ -161,8 +160,7 @@ public class Field : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 B;
-        B = bpos;
+        Vector3 B = bpos;
 
         if (Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W))
         {
@@ -411,10 +409,7 @@ public class Field : MonoBehaviour
 
     public bool IsMove(int mx, int my, int mz)
     {
-        bool ans = true;
-
-        List<Vector3> list = new List<Vector3>();
-        list = bs.GetActiveBlockArray(mx, my, mz);
+        List<Vector3> list = bs.GetActiveBlockArray(mx, my, mz);
 
         for (int i = 0; i < list.Count; i++)
         {
@@ -444,15 +439,12 @@ public class Field : MonoBehaviour
             }
         }
 
-        return ans;
+        return true;
     }
 
     public bool IsDummyMove(int mx, int my, int mz)
     {
-        bool ans = true;
-
-        List<Vector3> list = new List<Vector3>();
-        list = bs.GetDummyBlockArray(mx, my, mz);
+        List<Vector3> list = bs.GetDummyBlockArray(mx, my, mz);
 
         for (int i = 0; i < list.Count; i++)
         {
@@ -482,7 +474,7 @@ public class Field : MonoBehaviour
             }
         }
 
-        return ans;
+        return true;
     }
 
     public bool IsFilledStep(int y)
