@@ -43,7 +43,7 @@ public class Field : MonoBehaviour
     void Start()
     {
         bpos.x = 1;
-        bpos.y = 10;
+        bpos.y = FIELD_Y;
         bpos.z = 1;
         score = 0;
         bomb= 3;
