@@ -160,7 +160,7 @@ public class Field : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 B = bpos;
+        Vector3 prevPos = bpos;
 
         if (Input.GetKey(KeyCode.UpArrow) || Input.GetKey(KeyCode.W))
         {
@@ -189,7 +189,7 @@ public class Field : MonoBehaviour
                 }
                 else
                 {
-                    bpos = B;
+                    bpos = prevPos;
                 }
             }
             keyW = true;
@@ -226,7 +226,7 @@ public class Field : MonoBehaviour
                 }
                 else
                 {
-                    bpos = B;
+                    bpos = prevPos;
                 }
             }
             keyS = true;
@@ -263,7 +263,7 @@ public class Field : MonoBehaviour
                 }
                 else
                 {
-                    bpos = B;
+                    bpos = prevPos;
                 }
             }
             keyA = true;
@@ -300,7 +300,7 @@ public class Field : MonoBehaviour
                 }
                 else
                 {
-                    bpos = B;
+                    bpos = prevPos;
                 }
             }
             keyD = true;
