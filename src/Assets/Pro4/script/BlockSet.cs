@@ -172,21 +172,21 @@ public class BlockSet : MonoBehaviour
         //rotate90z
 
         int n;
-        List<bool> list_b = new List<bool>();
+        List<bool> list_rotated = new List<bool>();
         for (n = 0; n < 27; n++)
         {
-            list_b.Add(false);
+            list_rotated.Add(false);
         }
 
-        List<int> Ls = new List<int>() { 18, 19, 20, 9, 10, 11, 0, 1, 2, 21, 22, 23, 12, 13, 14, 3, 4, 5, 24, 25, 26, 15, 16, 17, 6, 7, 8 };
+        List<int> source = new List<int>() { 18, 19, 20, 9, 10, 11, 0, 1, 2, 21, 22, 23, 12, 13, 14, 3, 4, 5, 24, 25, 26, 15, 16, 17, 6, 7, 8 };
 
         for (n = 0; n < 27; n++)
         {
-            list_b[n] = list_block[Ls[n]].activeInHierarchy;
+            list_rotated[n] = list_block[source[n]].activeInHierarchy;
         }
         for (n = 0; n < 27; n++)
         {
-            list_block[n].SetActive(list_b[n]);
+            list_block[n].SetActive(list_rotated[n]);
         }
     }
 
@@ -195,21 +195,21 @@ public class BlockSet : MonoBehaviour
         //dummy True=Active
 
         int n;
-        List<bool> list_b = new List<bool>();
+        List<bool> list_rotated = new List<bool>();
         for (n = 0; n < 27; n++)
         {
-            list_b.Add(false);
+            list_rotated.Add(false);
         }
 
-        List<int> Ls = new List<int>() { 18, 19, 20, 9, 10, 11, 0, 1, 2, 21, 22, 23, 12, 13, 14, 3, 4, 5, 24, 25, 26, 15, 16, 17, 6, 7, 8 };
+        List<int> source = new List<int>() { 18, 19, 20, 9, 10, 11, 0, 1, 2, 21, 22, 23, 12, 13, 14, 3, 4, 5, 24, 25, 26, 15, 16, 17, 6, 7, 8 };
 
         for (n = 0; n < 27; n++)
         {
-            list_b[n] = list_block[Ls[n]].activeInHierarchy;
+            list_rotated[n] = list_block[source[n]].activeInHierarchy;
         }
         for (n = 0; n < 27; n++)
         {
-            list_dummy[n] = list_b[n];
+            list_dummy[n] = list_rotated[n];
         }
     }
 
@@ -218,21 +218,21 @@ public class BlockSet : MonoBehaviour
         //rotate90x
 
         int n;
-        List<bool> list_b = new List<bool>();
+        List<bool> list_rotated = new List<bool>();
         for (n = 0; n < 27; n++)
         {
-            list_b.Add(false);
+            list_rotated.Add(false);
         }
 
-        List<int> Ls = new List<int>() { 2, 5, 8, 1, 4, 7, 0, 3, 6, 11, 14, 17, 10, 13, 16, 9, 12, 15, 20, 23, 26, 19, 22, 25, 18, 21, 24 };
+        List<int> source = new List<int>() { 2, 5, 8, 1, 4, 7, 0, 3, 6, 11, 14, 17, 10, 13, 16, 9, 12, 15, 20, 23, 26, 19, 22, 25, 18, 21, 24 };
 
         for (n = 0; n < 27; n++)
         {
-            list_b[n] = list_block[Ls[n]].activeInHierarchy;
+            list_rotated[n] = list_block[source[n]].activeInHierarchy;
         }
         for (n = 0; n < 27; n++)
         {
-            list_block[n].SetActive(list_b[n]);
+            list_block[n].SetActive(list_rotated[n]);
         }
     }
 
@@ -241,20 +241,20 @@ public class BlockSet : MonoBehaviour
         //dummy True=Active
 
         int n;
-        List<bool> list_b = new List<bool>();
+        List<bool> list_rotated = new List<bool>();
         for (n = 0; n < 27; n++)
         {
-            list_b.Add(false);
+            list_rotated.Add(false);
         }
 
-        List<int> Ls = new List<int>() { 2, 5, 8, 1, 4, 7, 0, 3, 6, 11, 14, 17, 10, 13, 16, 9, 12, 15, 20, 23, 26, 19, 22, 25, 18, 21, 24 };
+        List<int> source = new List<int>() { 2, 5, 8, 1, 4, 7, 0, 3, 6, 11, 14, 17, 10, 13, 16, 9, 12, 15, 20, 23, 26, 19, 22, 25, 18, 21, 24 };
         for (n = 0; n < 27; n++)
         {
-            list_b[n] = list_block[Ls[n]].activeInHierarchy;
+            list_rotated[n] = list_block[source[n]].activeInHierarchy;
         }
         for (n = 0; n < 27; n++)
         {
-            list_dummy[n] = list_b[n];
+            list_dummy[n] = list_rotated[n];
         }
     }
 
